@@ -1,0 +1,72 @@
+using UnityEngine;
+
+public class SpeedEnemy : MonoBehaviour
+{
+    public float Health = 10;
+    public float DefaultHealth = 10;
+
+    public UIScript Script;
+    public SpawnManager SpawnScript;
+
+    public void Start()
+    {
+        Script = GameObject.Find("Manager").GetComponent<UIScript>();
+        SpawnScript = GameObject.Find("Manager").GetComponent<SpawnManager>();
+
+        GetHealth();
+    }
+
+    public void GetHealth()
+    {
+        if (SpawnScript.GameTime >= 100 && SpawnScript.GameTime < 200)
+        {
+            Health = DefaultHealth + (DefaultHealth * (SpawnScript.GameTime * 0.004f));
+        }
+        else if (SpawnScript.GameTime >= 200 && SpawnScript.GameTime < 300)
+        {
+            Health = DefaultHealth + (DefaultHealth * (SpawnScript.GameTime * 0.008f));
+        }
+        else if (SpawnScript.GameTime >= 300)
+        {
+            Health = DefaultHealth + (DefaultHealth * (SpawnScript.GameTime * 0.016f));
+        }
+        else
+        {
+            Health = DefaultHealth;
+        }
+    }
+
+    public void Update()
+    {
+        if (Health <= 0)
+        {
+            Destroy(transform.gameObject);
+            Script.SpeedDeath();
+        }
+    }
+
+    public void OnTriggerEnter2D(Collider2D other)
+    {
+        if (other.tag == "Projectile")
+        {
+            Health--;
+        }
+        if (other.tag == "HeavyProjectile")
+        {
+            Health -= 4;
+        }
+        if (other.tag == "EMPProjectile")
+        {
+            Health -= 6;
+        }
+        if (other.tag == "LaserProjectile")
+        {
+            Health -= 0.25f;
+        }
+        if (other.tag == "END")
+        {
+            Destroy(transform.gameObject);
+            Script.SpeedHit();
+        }
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class StaticVariables : MonoBehaviour
+{
+    public static int Time;
+}
