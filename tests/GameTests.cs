@@ -173,7 +173,7 @@ public class GameTests
     [Fact]
     public void EscapeCancelsAnUnplacedTowerAndRemovesShieldEnemies()
     {
-        var ui = Play();
+        Play();
         Make(Spawner.ShieldEnemy, 0, 0);
         Make(Spawner.DefaultEnemy, 0, -1);
         Game.Do("buy default");
