@@ -6,7 +6,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each job of the game, through the scenes that example/ builds and the stand-in's frames.
+// Each thing the game does, through the scenes that example/ builds and the stand-in's frames.
 public class GameTests
 {
     static SpawnManager Spawner => GameObject.Find("Manager").GetComponent<SpawnManager>();
